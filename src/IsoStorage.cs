@@ -76,7 +76,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 isf.CreateDirectory(ModelPathEncoded);
             if(!IsoDirectoryExists(TempDir))
                 isf.CreateDirectory(TempDir);
-            PropertyInfo pi = isf.GetType().GetProperty(rootProperty, BindingFlags.NonPublic | BindingFlags.Instance);
+            PropertyInfo pi = isf.GetType().GetProperty(rootProperty, BindingFlags.NonPublic | BindingFlags.Instance)
+                ?? isf.GetType().GetProperty("Root", BindingFlags.NonPublic | BindingFlags.Instance);  //Mono names it Root
             IsolatedStorageRoot = pi.GetValue(isf, null).ToString();  //get the directory wheere virtual file system root unencoded.
         }
 
