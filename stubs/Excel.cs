@@ -122,7 +122,7 @@ namespace Microsoft.Office.Interop.Excel
             get { return sheets[index - 1]; }
         }
 
-        public int Count
+        internal int Count
         {
             get { return sheets.Count; }
         }
