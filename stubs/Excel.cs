@@ -2,7 +2,6 @@
 // registry serves its interop assembly, so this holds only the members the library calls. A workbook is a
 // list of sheets and a sheet holds the bytes of the file it was opened from, so that a conversion really
 // carries the source sheet into the new workbook and the saved file.
-using System;
 using System.Collections.Generic;
 using System.IO;
 
