@@ -55,6 +55,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         {
             this.SymetricalKey = key;
             string Encrypted = "";
+            TripleDESCryptoServiceProvider provider = tripleDesCryptoServiceProvider;
             try
             {
                 //set up encoder
@@ -63,7 +64,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
 
                 //execute transoformation for encrypt
                 Encrypted = System.Convert.ToBase64String( 
-                  tripleDesCryptoServiceProvider.CreateEncryptor().TransformFinalBlock(
+                  provider.CreateEncryptor().TransformFinalBlock(
                                                                                  plainBytes,0 , plainBytes.Length));
             
             }
@@ -73,7 +74,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             finally
             {
                 //clear the symetrical object for security
-                tripleDesCryptoServiceProvider.Clear();
+                provider.Clear();
             }
 
             //return value
@@ -90,6 +91,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         {
             this.SymetricalKey = key;
             string Plain = "";
+            TripleDESCryptoServiceProvider provider = tripleDesCryptoServiceProvider;
             try
             {
 
@@ -101,7 +103,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 UTF8Encoding utf8Encoding = new UTF8Encoding();
 
                 //execute transoformation for decrypt
-                byte[] pToPlainBytes = tripleDesCryptoServiceProvider.CreateDecryptor().TransformFinalBlock(
+                byte[] pToPlainBytes = provider.CreateDecryptor().TransformFinalBlock(
                                                                                      encryptedBytes,0, encryptedBytes.Length);
 
 
@@ -114,7 +116,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             finally
             {
                 //clear symetrical object for security
-                tripleDesCryptoServiceProvider.Clear();
+                provider.Clear();
             }
 
             //return value

@@ -274,6 +274,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
             {
                 win32Wrapper = new Win32Wrapper(proc[0].MainWindowHandle);
             }
+            foreach (Process p in proc)
+                p.Dispose();
 
             IsoStorage isoStorage = new IsoStorage(basePath, copyPath, isAbsolute);
             return isoStorage.Copy(sourcePathFileName, targetPathFileName, basePath, win32Wrapper);

@@ -30,7 +30,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             {
                 tmpDataSet.Relations.Add("JoinTable", srcDt1.Columns[colName], destDt1.Columns[colName], false);
             }
-            catch (Exception e) { var x = e.Message; }
+            catch (Exception e) { var x = e.Message; throw; }
 
             List<String> columnNameList = new List<string>();
 

@@ -23,17 +23,26 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 excelApp.Quit();
                 return;
             }
-            Excel.Workbook xlsWorkBook = excelApp.Workbooks.Open(fromFileName);
-            Excel.Worksheet xlsWorkSheet = (Excel.Worksheet) xlsWorkBook.Worksheets[1];
-            Excel.Workbook xlsxWorkBook = excelApp.Workbooks.Add();
-            Excel.Worksheet xlsxWorkSheet = (Excel.Worksheet) xlsxWorkBook.Worksheets[1];
-            
-            xlsWorkSheet.Copy(Type.Missing, xlsxWorkSheet);
-            xlsxWorkBook.SaveCopyAs(toFileName);
-            
-            xlsWorkBook.Close();
-            xlsxWorkBook.Close();
-            excelApp.Quit();
+            Excel.Workbook xlsWorkBook = null;
+            Excel.Workbook xlsxWorkBook = null;
+            try
+            {
+                xlsWorkBook = excelApp.Workbooks.Open(fromFileName);
+                Excel.Worksheet xlsWorkSheet = (Excel.Worksheet) xlsWorkBook.Worksheets[1];
+                xlsxWorkBook = excelApp.Workbooks.Add();
+                Excel.Worksheet xlsxWorkSheet = (Excel.Worksheet) xlsxWorkBook.Worksheets[1];
+
+                xlsWorkSheet.Copy(Type.Missing, xlsxWorkSheet);
+                xlsxWorkBook.SaveCopyAs(toFileName);
+            }
+            finally
+            {
+                if (xlsWorkBook != null)
+                    xlsWorkBook.Close();
+                if (xlsxWorkBook != null)
+                    xlsxWorkBook.Close();
+                excelApp.Quit();
+            }
         }
     }
 }

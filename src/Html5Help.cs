@@ -170,7 +170,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         	{
         		// couldn't show Html help, but there is also a compiled help (chm) file
 		        // so display the compiled help
-                Help.ShowHelp(null, Path.ChangeExtension(AppDomain.CurrentDomain.BaseDirectory, ".chm"), HelpNavigator.Topic, "html/" + topicChm + ".htm");
+                Help.ShowHelp(null, Path.ChangeExtension(Application.ExecutablePath, ".chm"), HelpNavigator.Topic, "html/" + topicChm + ".htm");
         	}	
         }
 	

@@ -40,7 +40,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             HttpWebRequest myHttpWebRequest = (HttpWebRequest) WebRequest.Create("http://localhost");
             myHttpWebRequest.CookieContainer = new CookieContainer();
             // GetResponse throws WebException if nothing is listening on localhost or an error
-            // status comes back. The response is never disposed here.
+            // status comes back. The response is closed once its cookies are read.
             HttpWebResponse myHttpWebResponse = (HttpWebResponse) myHttpWebRequest.GetResponse();
             myHttpWebResponse.Cookies = myHttpWebRequest.CookieContainer.GetCookies(myHttpWebRequest.RequestUri);
             CookieCount = myHttpWebResponse.Cookies.Count;
@@ -54,6 +54,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                     processingValue = true;
                 }
             }
+            myHttpWebResponse.Close();
 
             // The property is set only after a successful request, so a failure keeps the previous
             // value.

@@ -148,8 +148,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 else if(copyAction == SourceAction.UserCopy)
                 {
                     IsolatedStorageFileStream fsIn = new IsolatedStorageFileStream(Path.Combine(ModelPathEncoded, sourcePathFileName), FileMode.Open, isf);
-                    fsOut = new IsolatedStorageFileStream(Path.Combine(ModelPathEncoded, targetPathFileName), FileMode.Create, isf);
                     br = new BinaryReader(fsIn);
+                    fsOut = new IsolatedStorageFileStream(Path.Combine(ModelPathEncoded, targetPathFileName), FileMode.Create, isf);
                 }
                 else
                 {
@@ -158,29 +158,37 @@ namespace Belnelia.SupplyChain.DotNet.Util
             }
             catch (Exception exc)
             {
+                if (br != null)
+                    br.Close();
                MessageBox.Show(exc.Message,"PIMS");
                 return false;
             }
 
-            bool done = false;
-            long size = br.BaseStream.Length;
-            int chunk = 512;
-            while (!done)
+            try
             {
-                if (size < 512)
+                bool done = false;
+                long size = br.BaseStream.Length;
+                int chunk = 512;
+                while (!done)
                 {
-                    chunk = Convert.ToInt32(size);
-                    fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    if (size < 512)
+                    {
+                        chunk = Convert.ToInt32(size);
+                        fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    }
+                    else
+                        fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    size -= 512;
+                    if (size <= 0)
+                        done = true;
                 }
-                else
-                    fsOut.Write(br.ReadBytes(chunk), 0, chunk);
-                size -= 512;
-                if (size <= 0)
-                    done = true;
             }
-            br.Close();
-            fsOut.Close();
-            return this.FileExists(targetPathFileName);    //this is to verify that the copy actually worked
+            finally
+            {
+                br.Close();
+                fsOut.Close();
+            }
+            return isf.FileExists(Path.Combine(ModelPathEncoded, targetPathFileName));    //this is to verify that the copy actually worked
         }
 
         /// <summary>
@@ -217,8 +225,9 @@ namespace Belnelia.SupplyChain.DotNet.Util
             catch (IOException exc) //catch I/O Errors
             {
                 string message = Resources.ResourceManager.GetString("CloseFile");
-                MessageBox.Show(HwndOwner, exc.Message + "\r\n" + message, "PIMS");
-                return Copy(sourceFileName, targetFileName, strDir, HwndOwner);
+                if (MessageBox.Show(HwndOwner, exc.Message + "\r\n" + message, "PIMS", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
+                    return Copy(sourceFileName, targetFileName, strDir, HwndOwner);
+                return false;
             }
             catch (Exception exc)
             {
@@ -235,33 +244,41 @@ namespace Belnelia.SupplyChain.DotNet.Util
             {
                 fsIn.Close();
                 string message = Resources.ResourceManager.GetString("CloseFile");
-                MessageBox.Show(HwndOwner, exc.Message + "\r\n" + message, "PIMS");
-                return Copy(sourceFileName, targetFileName, strDir, HwndOwner);
+                if (MessageBox.Show(HwndOwner, exc.Message + "\r\n" + message, "PIMS", MessageBoxButtons.RetryCancel) == DialogResult.Retry)
+                    return Copy(sourceFileName, targetFileName, strDir, HwndOwner);
+                return false;
             }
             catch (Exception exc)
             {
+                fsIn.Close();
                 MessageBox.Show(HwndOwner, exc.Message, "PIMS");
                 return false;
             }
-            bool done = false;
-            long size = br.BaseStream.Length;
-            int chunk = 512;
-            while (!done)
+            try
             {
-                if (size < 512)
+                bool done = false;
+                long size = br.BaseStream.Length;
+                int chunk = 512;
+                while (!done)
                 {
-                    chunk = Convert.ToInt32(size);
-                    fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    if (size < 512)
+                    {
+                        chunk = Convert.ToInt32(size);
+                        fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    }
+                    else
+                        fsOut.Write(br.ReadBytes(chunk), 0, chunk);
+                    size -= 512;
+                    if (size <= 0)
+                        done = true;
                 }
-                else
-                    fsOut.Write(br.ReadBytes(chunk), 0, chunk);
-                size -= 512;
-                if (size <= 0)
-                    done = true;
             }
-            br.Close();
-            fsOut.Close();
-            return this.FileExists(targetFileName); //just to make sure the target file was moved over.
+            finally
+            {
+                br.Close();
+                fsOut.Close();
+            }
+            return File.Exists(Path.Combine(strDir, targetFileName)); //just to make sure the target file was moved over.
         }
 
         /// <summary>
@@ -346,6 +363,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 repeat++;
                 System.Threading.Thread.Sleep(5000);
             }
+            if (!File.Exists(path))
+                return "";
 
             Workbook workbook = (Workbook)Marshal.BindToMoniker(path);
 
@@ -384,7 +403,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         /// <returns></returns>
         public bool CloseAnalyticsFiles()
         {
-            foreach (string file in GetFileList("*.xlsx"))
+            foreach (string file in GetFileList("*.xlsx") ?? new string[0])
             {
                 if (file.Substring(0, 1) != "~")  //sometimes an error file is placed in the directory, ignore those
                 {
@@ -484,7 +503,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
 
         public bool FileExists(string filename)
         {
-            return (GetFileList("").Contains(filename));
+            return ((GetFileList("") ?? new string[0]).Contains(filename));
         }
 
         public void FilewatcherMonitor(string pathFileName)

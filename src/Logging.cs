@@ -107,13 +107,21 @@ namespace Belnelia.SupplyChain.DotNet.Util
             {
                 string stringValue = key.GetValue("Logging", "NO").ToString();
                 bLoggingOn = (stringValue.ToLower().Equals("on") || stringValue.ToLower().Equals("yes") || stringValue.ToLower().Equals("true"));
+                key.Close();
             }
 
             return bLoggingOn;
         }
 
-        private string Timestamp => DateTime.Now.Year + "." + DateTime.Now.Month.ToString().PadLeft(2, '0')
-                                    + "." + DateTime.Now.Day.ToString().PadLeft(2, '0') + "." + DateTime.Now.Hour.ToString().PadLeft(2, '0') + "." + DateTime.Now.Minute.ToString().PadLeft(2, '0');
+        private string Timestamp
+        {
+            get
+            {
+                DateTime now = DateTime.Now;
+                return now.Year + "." + now.Month.ToString().PadLeft(2, '0')
+                       + "." + now.Day.ToString().PadLeft(2, '0') + "." + now.Hour.ToString().PadLeft(2, '0') + "." + now.Minute.ToString().PadLeft(2, '0');
+            }
+        }
 
         public bool IsLogging;
 

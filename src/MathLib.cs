@@ -61,6 +61,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
             }
             if (iCount == 0)
                 return InterpolationResult.Failed;
+            if (iCount == 1)
+                return InterpolationResult.OnlyOnePoint;
 
             //  Check to see if the x array is descending; if so, invert the points
             if (xArray[1] < xArray[0])
@@ -81,7 +83,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // If user has specified a non-zero value for x then 
             // set x TOL to the internal tolerance level of dX*1.E-04
             if (dX != 0.0)
-                TOL = dX * 1.0E-04;
+                TOL = Math.Abs(dX) * 1.0E-04;
 
             // Search thru all x array to find points near or bracketing given x
             // Start with flags that neither points to left or right are found
@@ -119,6 +121,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // the second and first array points
             if (iLeft < 0)
             {
+                dYbydX = (yArray[1] - yArray[0]) / (xArray[1] - xArray[0]);
                 dY = yArray[1] + (dX - xArray[1]) / (xArray[1] - xArray[0]) * (yArray[1] - yArray[0]);
                 return InterpolationResult.ExtrapolateLeft;
             }
@@ -129,6 +132,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // tabulated range and need to extrapolate using last and second to last points
             if (iRight >= iCount)
             {
+                dYbydX = (yArray[iCount - 2] - yArray[iCount - 1]) / (xArray[iCount - 2] - xArray[iCount - 1]);
                 dY = yArray[iCount - 2] + (dX - xArray[iCount - 2]) / (xArray[iCount - 2] - xArray[iCount - 1]) * (yArray[iCount - 2] - yArray[iCount - 1]);
                 return InterpolationResult.ExtrapolateRight;
             }
@@ -256,12 +260,6 @@ namespace Belnelia.SupplyChain.DotNet.Util
                     // in iCount-3
                     if (nStart + 2 > iCount - 1)
                         nStart = iCount - 3;
-
-                    // Must also ensure that starting point is in range
-                    // So make sure that iLeft is before count 
-                    // and make sure that iLeft is in range.
-                    if (iLeft > iCount - 3)
-                        iLeft = iCount - 3;
 
                     //**********************************
                     // Calc the mean of this subset of 3

@@ -15,22 +15,26 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 Directory.CreateDirectory(fileInfo.DirectoryName);
             }
 
-            Stream stream = File.Open(pathFilename, FileMode.Create);   
-            BinaryFormatter formatter = new  BinaryFormatter();
+            using (Stream stream = File.Open(pathFilename, FileMode.Create))
+            {
+                BinaryFormatter formatter = new  BinaryFormatter();
 
-            formatter.Serialize(stream, serialize);
-            stream.Close();
+                formatter.Serialize(stream, serialize);
+                stream.Close();
+            }
         }
 
         public ISerializable DeSerializeObject(string PathFilename)
         {
             if(File.Exists(PathFilename))
             {
-                Stream stream = File.Open(PathFilename, FileMode.Open);   
-                BinaryFormatter formatter = new  BinaryFormatter();
-                ISerializable mySerializable = (ISerializable)formatter.Deserialize(stream);
-                stream.Close();
-                return mySerializable;
+                using (Stream stream = File.Open(PathFilename, FileMode.Open))
+                {
+                    BinaryFormatter formatter = new  BinaryFormatter();
+                    ISerializable mySerializable = (ISerializable)formatter.Deserialize(stream);
+                    stream.Close();
+                    return mySerializable;
+                }
             }
             return null;
         }

@@ -126,6 +126,10 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 {
                     loaded = false;
                 }
+                finally
+                {
+                    filestream.Close();
+                }
             }
             return loaded;
         }

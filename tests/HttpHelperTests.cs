@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,40 +9,60 @@ namespace Belnelia.SupplyChain.DotNet.Util.Tests
 {
     public class HttpHelperTests
     {
-        // answers one request on localhost:80 with the start-page cookie and one more
-        private static Task ServeOnce(TcpListener listener, string showStartPage)
+        private volatile string showStartPage;
+
+        // answers every request on localhost:80 with the start-page cookie and one more, keeping each
+        // connection open for the next request as HTTP/1.1 allows
+        private void Serve(TcpListener listener)
         {
-            return Task.Run(() =>
+            Task.Run(() =>
             {
-                using (TcpClient client = listener.AcceptTcpClient())
-                using (NetworkStream stream = client.GetStream())
+                while (true)
                 {
-                    StreamReader reader = new StreamReader(stream);
-                    while (reader.ReadLine().Length > 0) { }
-                    StreamWriter writer = new StreamWriter(stream);
-                    writer.Write("HTTP/1.1 200 OK\r\nSet-Cookie: showStartPage=" + showStartPage + "\r\nSet-Cookie: theme=dark\r\n"
-                        + "Content-Length: 0\r\nConnection: close\r\n\r\n");
-                    writer.Flush();
+                    TcpClient client;
+                    try { client = listener.AcceptTcpClient(); }
+                    catch (SocketException) { return; }
+                    Task.Run(() =>
+                    {
+                        using (client)
+                        using (NetworkStream stream = client.GetStream())
+                        {
+                            StreamReader reader = new StreamReader(stream);
+                            StreamWriter writer = new StreamWriter(stream);
+                            string line;
+                            while ((line = reader.ReadLine()) != null)
+                            {
+                                while (line.Length > 0) line = reader.ReadLine();
+                                writer.Write("HTTP/1.1 200 OK\r\nSet-Cookie: showStartPage=" + showStartPage
+                                    + "\r\nSet-Cookie: theme=dark\r\nContent-Length: 2\r\n\r\nok");
+                                writer.Flush();
+                            }
+                        }
+                    });
                 }
             });
         }
 
         [Fact]
-        public async Task StartPageIsShownOnlyForTheCookieTrue()
+        public void StartPageIsShownOnlyForTheCookieTrue()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 80);
             listener.Start();
             try
             {
+                Serve(listener);
                 HttpHelper helper = new HttpHelper();
-                Task served = ServeOnce(listener, "true");
+                showStartPage = "true";
                 Assert.True(helper.ShowStartPageValue());
                 Assert.Equal(2, helper.CookieCount);
-                await served;
 
-                served = ServeOnce(listener, "True");
+                showStartPage = "True";
                 Assert.False(helper.ShowStartPageValue());
-                await served;
+
+                // each call gives its connection back, so calls beyond the connection limit still get through
+                Task<bool> more = Task.Run(() => helper.ShowStartPageValue() | helper.ShowStartPageValue() | helper.ShowStartPageValue());
+                Assert.True(more.Wait(TimeSpan.FromSeconds(10)));
+                Assert.False(more.Result);
             }
             finally
             {

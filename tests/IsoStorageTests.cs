@@ -59,6 +59,8 @@ namespace Belnelia.SupplyChain.DotNet.Util.Tests
             string folder = NewAnalyticsFolder();
             Assert.True(util.CopySimple(folder, folder, true, "WhatIf.xlsx", "Copy.xlsx"));
             Assert.True(util.CopySimpleAFAM(folder, folder, true, "WhatIf.xlsx", "Afam.xlsx"));
+            // the copy is confirmed in the folder itself, not in the store's listing
+            Assert.True(util.CopySimple(folder, folder, false, "WhatIf.xlsx", "Plain.xlsx"));
             byte[] original = File.ReadAllBytes(Path.Combine(folder, "WhatIf.xlsx"));
             Assert.Equal(original, File.ReadAllBytes(Path.Combine(folder, "Copy.xlsx")));
             Assert.Equal(original, File.ReadAllBytes(Path.Combine(folder, "Afam.xlsx")));
@@ -100,6 +102,8 @@ namespace Belnelia.SupplyChain.DotNet.Util.Tests
             Assert.Throws<NotImplementedException>(() => util.Open(model, analytics, false, "WhatIf.xlsx", TemplateOpen));
             Assert.Throws<NotImplementedException>(() => util.Open(model, analytics, false, "WhatIf.xlsx", TemplateOpen));
             Assert.Equal(new[] { "MyWhatIf1.xlsx", "MyWhatIf2.xlsx" }, util.GetFileList(model, false, "*.xlsx").OrderBy(f => f));
+            // an action that opens nothing gives no file to bind
+            Assert.Equal("", util.Open(model, analytics, false, "WhatIf.xlsx", UserCopy));
         }
 
         [Fact]

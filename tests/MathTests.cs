@@ -26,6 +26,11 @@ namespace Belnelia.SupplyChain.DotNet.Util.Tests
             Assert.Equal((int)InterpolationResult.ExtrapolateLeft, Interpolate(x, y, 5, -1, out dY, out slope));
             Assert.Equal(-1.0, dY, 6);
 
+            // the ends of a curve at negative x lie on it
+            double[] xNegative = { -4, -3, -2, -1, 0 };
+            Assert.Equal((int)InterpolationResult.NoError, Interpolate(xNegative, y, 5, -4, out dY, out slope));
+            Assert.Equal(0.0, dY, 6);
+
             Assert.Equal((int)InterpolationResult.NoPoints, Interpolate(x, y, 0, 1, out dY, out slope));
             Assert.Equal((int)InterpolationResult.OnlyOnePoint, Interpolate(x, y, 1, 1, out dY, out slope));
         }
@@ -54,8 +59,24 @@ namespace Belnelia.SupplyChain.DotNet.Util.Tests
             Assert.Equal(3.0, dY, 6);
             Assert.Equal(2.0, slope, 6);
 
+            x[1] = y[1] = 1.0E+30;
+            Assert.Equal((int)InterpolationResult.OnlyOnePoint, Interpolate(x, y, 4, 3, out dY, out slope));
+
             x[0] = y[0] = 1.0E+30;
             Assert.Equal((int)InterpolationResult.Failed, Interpolate(x, y, 4, 1, out dY, out slope));
+        }
+
+        [Fact]
+        public void LastSegmentWithTurningPointsFallsBackToItsOwnLine()
+        {
+            // the cubic and the quadratic through the last points both turn between x = 2 and x = 3
+            double[] x = { 0, 1, 2, 3 };
+            double[] y = { 0, 0, 1, 0 };
+            double dY, slope;
+
+            Assert.Equal((int)InterpolationResult.NoError, Interpolate(x, y, 4, 2.5, out dY, out slope));
+            Assert.Equal(0.5, dY, 6);
+            Assert.Equal(-1.0, slope, 6);
         }
     }
 }
