@@ -15,11 +15,15 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 Directory.CreateDirectory(fileInfo.DirectoryName);
             }
 
-            using (Stream stream = File.Open(pathFilename, FileMode.Create))
+            Stream stream = File.Open(pathFilename, FileMode.Create);   
+            try
             {
                 BinaryFormatter formatter = new  BinaryFormatter();
 
                 formatter.Serialize(stream, serialize);
+            }
+            finally
+            {
                 stream.Close();
             }
         }
@@ -28,12 +32,16 @@ namespace Belnelia.SupplyChain.DotNet.Util
         {
             if(File.Exists(PathFilename))
             {
-                using (Stream stream = File.Open(PathFilename, FileMode.Open))
+                Stream stream = File.Open(PathFilename, FileMode.Open);   
+                try
                 {
                     BinaryFormatter formatter = new  BinaryFormatter();
                     ISerializable mySerializable = (ISerializable)formatter.Deserialize(stream);
-                    stream.Close();
                     return mySerializable;
+                }
+                finally
+                {
+                    stream.Close();
                 }
             }
             return null;
