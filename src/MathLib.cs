@@ -68,7 +68,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             if (xArray[1] < xArray[0])
             {
                 //  Invert curve points
-                int nMax = (int)Math.Floor((double)iCount / 2);
+                int nMax = iCount / 2;
                 for (i = 0; i < nMax; i++)
                 {
                     double xTemp = xArray[i];
@@ -195,8 +195,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
                     if (Math.Abs(z[3]) > 1.0E-08)
                     {
                         dTemp = z[2] * z[2] - 3 * z[1] * z[3];
-                        bool bError = dTemp < 0;
-                        if (!bError)
+                        bool useCubic = dTemp < 0;
+                        if (!useCubic)
                         {
                             dTemp = Math.Sqrt(dTemp);
 
@@ -221,11 +221,11 @@ namespace Belnelia.SupplyChain.DotNet.Util
                             if ((dRootPt1 < dTempLeft || dRootPt1 > dTempRight) && (dRootPt2 < dTempLeft || dRootPt2 > dTempRight))
                             {
                                 // Neither root is within range so use the cubic
-                                bError = true;
+                                useCubic = true;
                             }
                         }
 
-                        if (bError)
+                        if (useCubic)
                         {
                             // No turning point in range.  Evaluate the cubic and its slope.
                             xVal = dX - dMean;
@@ -290,8 +290,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
                         // and return.  If the turning point is in range of x points then continue
                         // on with the linear calculation
 
-                        bool bError = Math.Abs(z[2]) > 1.0E-08;
-                        if (bError)
+                        bool useQuadratic = Math.Abs(z[2]) > 1.0E-08;
+                        if (useQuadratic)
                         {
                             double xRoot = -z[1] / 2 / z[2] + dMean;
                             double xTempLeft = xArray[iLeft];
@@ -306,9 +306,9 @@ namespace Belnelia.SupplyChain.DotNet.Util
                             // use the quadratic, if however the root falls in the segment of curve being analyzed then
                             // do not use the quadratic
                             if (xRoot >= xTempLeft && xRoot <= xTempRight)
-                                bError = false; // root was found
+                                useQuadratic = false; // root was found
                         }
-                        if (bError)
+                        if (useQuadratic)
                         {
                             // Evaluate the parabola, determine derivative and determine
                             // value of derivative at x coordinate to determine 
