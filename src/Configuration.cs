@@ -111,7 +111,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         public Hashtable GetCategory(string categoryName)
         {
             // Throws KeyNotFoundException for an unknown category rather than returning null.
-            return (Hashtable)Categories[categoryName];
+            return Categories[categoryName];
         }
 
         /// <summary>
@@ -293,9 +293,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
         public void WriteXmlFile(string fileName)
         {
             XDocument doc = Convert2XDocument();
-            string pathxml = fileName;
-            var xmlWriterSettings = new System.Xml.XmlWriterSettings { Indent = true };
-            using (var xmlWriter = System.Xml.XmlWriter.Create(pathxml, xmlWriterSettings))
+            var xmlWriterSettings = new XmlWriterSettings { Indent = true };
+            using (var xmlWriter = XmlWriter.Create(fileName, xmlWriterSettings))
             {
                 doc.WriteTo(xmlWriter);
                 xmlWriter.Close();
@@ -373,7 +372,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         public System.Collections.IEnumerator GetEnumerator()
         {
             // Enumerates KeyValuePair<string, Hashtable> items, not Setting objects.
-            return (System.Collections.IEnumerator)Categories.GetEnumerator();
+            return Categories.GetEnumerator();
         }
     }
 
