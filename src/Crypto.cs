@@ -21,7 +21,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             get
             {
                 //set up the encoding
-                UTF8Encoding utf8Encoding = new System.Text.UTF8Encoding();
+                UTF8Encoding utf8Encoding = new UTF8Encoding();
 
                 //now hashing 
                 MD5CryptoServiceProvider md5CryptoServiceProvider = new MD5CryptoServiceProvider();
@@ -103,11 +103,11 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 UTF8Encoding utf8Encoding = new UTF8Encoding();
 
                 //execute transoformation for decrypt
-                byte[] pToPlainBytes = provider.CreateDecryptor().TransformFinalBlock(
+                byte[] plainBytes = provider.CreateDecryptor().TransformFinalBlock(
                                                                                      encryptedBytes,0, encryptedBytes.Length);
 
 
-                Plain = utf8Encoding.GetString(pToPlainBytes);
+                Plain = utf8Encoding.GetString(plainBytes);
             }
             catch
             {

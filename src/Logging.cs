@@ -44,9 +44,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
             {
                 new FileInfo(filename).Delete();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var x = e.Message;
             }
         }
 

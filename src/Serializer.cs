@@ -36,8 +36,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 try
                 {
                     BinaryFormatter formatter = new  BinaryFormatter();
-                    ISerializable mySerializable = (ISerializable)formatter.Deserialize(stream);
-                    return mySerializable;
+                    return (ISerializable)formatter.Deserialize(stream);
                 }
                 finally
                 {
