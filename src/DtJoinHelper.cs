@@ -14,23 +14,19 @@ namespace Belnelia.SupplyChain.DotNet.Util
                              DataTable srcDt, ref DataTable destDt)
         {
             DataSet tmpDataSet = new DataSet();
-            DataTable srcDt1 = srcDt.Copy();
+            DataTable srcCopy = srcDt.Copy();
 
-            if (srcDt1.Rows.Count == 0) return;
+            if (srcCopy.Rows.Count == 0) return;
 
-            srcDt1.CaseSensitive = true;
-            tmpDataSet.Tables.Add(srcDt1);
+            srcCopy.CaseSensitive = true;
+            tmpDataSet.Tables.Add(srcCopy);
 
-            DataTable destDt1 = destDt.Copy();
-            destDt1.TableName = "DtCopy";
-            destDt1.CaseSensitive = true;
-            tmpDataSet.Tables.Add(destDt1);
+            DataTable destCopy = destDt.Copy();
+            destCopy.TableName = "DtCopy";
+            destCopy.CaseSensitive = true;
+            tmpDataSet.Tables.Add(destCopy);
 
-            try
-            {
-                tmpDataSet.Relations.Add("JoinTable", srcDt1.Columns[colName], destDt1.Columns[colName], false);
-            }
-            catch (Exception e) { var x = e.Message; throw; }
+            tmpDataSet.Relations.Add("JoinTable", srcCopy.Columns[colName], destCopy.Columns[colName], false);
 
             List<String> columnNameList = new List<string>();
 
@@ -45,7 +41,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 columnNameList.Add(dc.ColumnName);
             }
             DtJoinHelper jh = new DtJoinHelper(tableName, tmpDataSet);
-            destDt = jh.CreateJoinTable(destDt1, columnNameList);
+            destDt = jh.CreateJoinTable(destCopy, columnNameList);
         }
         public DtJoinHelper(string tableName, DataSet dataSet)
         {
@@ -114,8 +110,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             columnInfoList = new List<ColumnInfo>();
             for (var iter = 0; iter <= colNames.Count - 1; iter++)
             {
-                ColumnInfo ci;
-                ci = new ColumnInfo();
+                ColumnInfo ci = new ColumnInfo();
                 string[] aliases = colNames[iter].Trim().Split(' ');
                 if (aliases.Length == 2)
                 {
