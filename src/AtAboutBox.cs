@@ -39,8 +39,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // Takes the third space-separated word of LegalCopyright as the year. Fewer than three
             // words throws IndexOutOfRangeException, a non-numeric word throws FormatException,
             // and a null LegalCopyright throws before either.
-            int dllYear = Int32.Parse((fileVersionInfo.LegalCopyright.Split(' ')[2]));
-            currYear = System.DateTime.Now.Year;
+            int dllYear = Int32.Parse(fileVersionInfo.LegalCopyright.Split(' ')[2]);
+            currYear = DateTime.Now.Year;
             // The end year is the later of the clock year and the DLL year. For example, a clock
             // year of 2023 with a DLL year of 2024 gives 2024.
             if (currYear < dllYear)
@@ -54,25 +54,22 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 copyrightFrom = "1985";
 
             //Run the COM AboutBox from the HLPToolkit
-            ASPENABOUTBOXLib.AspenAboutBox boxx = (ASPENABOUTBOXLib.AspenAboutBox) Activator.CreateInstance(
+            ASPENABOUTBOXLib.AspenAboutBox aboutBox = (ASPENABOUTBOXLib.AspenAboutBox) Activator.CreateInstance(
                 Type.GetTypeFromCLSID(new Guid("55E3D11A-F9BB-4C89-B8B8-1344CB67F182")));
-            {
-                // All values are set on the COM object before Show. EndCopyDate is the adjusted
-                // year computed above, not the raw clock year.
-                boxx.AppName = strTitle;
-                boxx.AppVersion = fileVersionInfo.FileVersion;
-                boxx.ExternalVersion = fileVersionInfo.ProductVersion;
-                boxx.BeginCopyDate = copyrightFrom;
-                boxx.EndCopyDate = currYear.ToString();
-            };
-            ASPENABOUTBOXLib.AspenAboutBox boxBoxx = boxx;
+            // All values are set on the COM object before Show. EndCopyDate is the adjusted
+            // year computed above, not the raw clock year.
+            aboutBox.AppName = strTitle;
+            aboutBox.AppVersion = fileVersionInfo.FileVersion;
+            aboutBox.ExternalVersion = fileVersionInfo.ProductVersion;
+            aboutBox.BeginCopyDate = copyrightFrom;
+            aboutBox.EndCopyDate = currYear.ToString();
 
             // An empty string and the default argument both leave Legal at whatever the COM object
             // starts with.
             if (strLegal != String.Empty)
-                boxBoxx.Legal = strLegal;
+                aboutBox.Legal = strLegal;
 
-            boxBoxx.Show();
+            aboutBox.Show();
 
         }
     }
