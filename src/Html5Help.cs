@@ -89,7 +89,6 @@ namespace Belnelia.SupplyChain.DotNet.Util
             catch (Exception e)
             {
                 Debug.WriteLine("Error getting Html5Help object: "+e.Message);
-                return;
             }
         }
 
@@ -309,8 +308,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // file URI, so for helpFolder "PSCP" the home page is the file URI of <app
             // folder>\HtmlHelp\PSCP\Default.htm.
             Uri indexPageUri = new Uri(Path.Combine(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory), indexPage));
-            string homePage = indexPageUri.AbsoluteUri;
-            return homePage;
+            return indexPageUri.AbsoluteUri;
         }
 
         #endregion

@@ -22,7 +22,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         {
             get
             {
-                return System.Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
+                return Environment.GetFolderPath(Environment.SpecialFolder.Cookies);
             }
         }
 
@@ -32,8 +32,8 @@ namespace Belnelia.SupplyChain.DotNet.Util
         /// <returns></returns>
         public bool ShowStartPageValue()
         {
-            string startWith = "showStartPage";
-            bool processingValue = false;
+            string cookieName = "showStartPage";
+            bool showStartPage = false;
 
             // The cookie container starts empty for each call, so only cookies set by this
             // response to localhost are counted. Earlier cookies are not carried over.
@@ -44,23 +44,22 @@ namespace Belnelia.SupplyChain.DotNet.Util
             HttpWebResponse myHttpWebResponse = (HttpWebResponse) myHttpWebRequest.GetResponse();
             myHttpWebResponse.Cookies = myHttpWebRequest.CookieContainer.GetCookies(myHttpWebRequest.RequestUri);
             CookieCount = myHttpWebResponse.Cookies.Count;
-            foreach (Cookie getCookies in myHttpWebResponse.Cookies)
+            foreach (Cookie cookie in myHttpWebResponse.Cookies)
             {
-                getCookies.ToString();
                 // Only the exact name "showStartPage" counts, and its value must be the lowercase
                 // "true". Any other value leaves the result false.
-                if ((startWith == getCookies.Name) && (getCookies.Value=="true"))
+                if ((cookieName == cookie.Name) && (cookie.Value=="true"))
                 {
-                    processingValue = true;
+                    showStartPage = true;
                 }
             }
             myHttpWebResponse.Close();
 
             // The property is set only after a successful request, so a failure keeps the previous
             // value.
-            ShowStartPage = processingValue;
+            ShowStartPage = showStartPage;
 
-             return processingValue;
+             return showStartPage;
 
         }
     }
