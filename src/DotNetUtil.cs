@@ -183,10 +183,10 @@ namespace Belnelia.SupplyChain.DotNet.Util
             // encrypt or decrypt a string using a Caesar Cipher
             //
 
-            System.Text.StringBuilder strCipherText = new System.Text.StringBuilder();
+            StringBuilder strCipherText = new StringBuilder();
 
-            int asciiCharSetStartA = (int)'A';
-            int asciiCharSetStarta = (int)'a';
+            int asciiCharSetStartA = 'A';
+            int asciiCharSetStarta = 'a';
             int asciiBase;
 
             int asciiCodeOffsetNumber = 48; // '0'
@@ -213,7 +213,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 {
                     asciiBase = asciiCodeOffsetNumber;
                     asciiCurrentCharacterNumber = ((strInText[i] - asciiBase + intCaesarCipherChar + 10) % 10) + asciiBase;
-                    if (asciiCurrentCharacterNumber < 48) asciiCurrentCharacterNumber += 10;
+                    if (asciiCurrentCharacterNumber < asciiCodeOffsetNumber) asciiCurrentCharacterNumber += 10;
                     if (asciiCurrentCharacterNumber > 57) asciiCurrentCharacterNumber -= 10;
                 }
                 else

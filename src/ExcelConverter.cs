@@ -11,7 +11,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         {
             if (excelApp == null)
             {
-                excelApp = new Microsoft.Office.Interop.Excel.Application();
+                excelApp = new Excel.Application();
             }
             excelApp.DisplayAlerts = false;
         }

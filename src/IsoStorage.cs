@@ -65,7 +65,6 @@ namespace Belnelia.SupplyChain.DotNet.Util
         /// <param name="isAbsolute">whether the files are listed from the analytics path</param>
         public IsoStorage(string modelPath, string analyticsPath, bool isAbsolute)
         {
-            string rootProperty = "RootDirectory";
             isf = IsolatedStorageFile.GetMachineStoreForAssembly();
             IsPathAbsolute = isAbsolute;
             AnalyticsPath = analyticsPath;
@@ -76,7 +75,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 isf.CreateDirectory(ModelPathEncoded);
             if(!IsoDirectoryExists(TempDir))
                 isf.CreateDirectory(TempDir);
-            PropertyInfo pi = isf.GetType().GetProperty(rootProperty, BindingFlags.NonPublic | BindingFlags.Instance)
+            PropertyInfo pi = isf.GetType().GetProperty("RootDirectory", BindingFlags.NonPublic | BindingFlags.Instance)
                 ?? isf.GetType().GetProperty("Root", BindingFlags.NonPublic | BindingFlags.Instance);  //Mono names it Root
             IsolatedStorageRoot = pi.GetValue(isf, null).ToString();  //get the directory wheere virtual file system root unencoded.
         }
@@ -297,8 +296,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
             catch (Exception exc)
             {
                 MessageBox.Show(exc.Message, "PIMS");   
-                ret = false;
-                return ret;
+                return false;
             } 
             if (!this.FileExists(targetPathFileName))
             {
@@ -316,8 +314,7 @@ namespace Belnelia.SupplyChain.DotNet.Util
         /// <returns></returns>
         public bool Rename(string sourcePathFileName, string targetPathFileName)
         {
-            bool ret = false;
-            ret = Copy(sourcePathFileName, targetPathFileName, SourceAction.UserCopy); 
+            bool ret = Copy(sourcePathFileName, targetPathFileName, SourceAction.UserCopy); 
             if(ret) 
                 ret = Delete(sourcePathFileName);
             return ret;
@@ -342,16 +339,16 @@ namespace Belnelia.SupplyChain.DotNet.Util
                 string increment = this.GetIncrement( prefix + targetPathFileName);
                 modifiedPathFileName = prefix + Path.GetFileNameWithoutExtension(targetPathFileName) + increment + Path.GetExtension(targetPathFileName);
 
-                string joinData1 = Path.Combine(ModelPathEncoded, modifiedPathFileName);
-                path = Path.Combine(IsolatedStorageRoot, joinData1);
+                string storePathFileName = Path.Combine(ModelPathEncoded, modifiedPathFileName);
+                path = Path.Combine(IsolatedStorageRoot, storePathFileName);
                 this.Copy(Path.Combine(AnalyticsPath, targetPathFileName), modifiedPathFileName, openAction);
             }
             else if (openAction == SourceAction.UserOpen)
             {
                 // since the source is the user's own file just open the file directly
                 modifiedPathFileName = targetPathFileName;
-                string joinData1 = Path.Combine(ModelPathEncoded, modifiedPathFileName);
-                path = Path.Combine(IsolatedStorageRoot, joinData1);
+                string storePathFileName = Path.Combine(ModelPathEncoded, modifiedPathFileName);
+                path = Path.Combine(IsolatedStorageRoot, storePathFileName);
             }
             else
             {
